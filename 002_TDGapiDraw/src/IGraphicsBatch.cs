@@ -1,0 +1,7 @@
+namespace TDGapiDraw
+{
+    public interface IGraphicsBatch
+    {
+        void Draw(GraphicsSystem graphics);
+    }
+}

@@ -1,0 +1,6 @@
+using TDMaths;
+
+namespace TDGapiDraw
+{
+    public enum OriginEnum { TopLeft,Center,BottomCenter};
+}
