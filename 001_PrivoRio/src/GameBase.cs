@@ -11,7 +11,7 @@ namespace PrivoRio
 	{
 		public GameForm GameForm;
 		public static int ScreenWidth, ScreenHeight;
-        public static string Path = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+        public static string Path = System.IO.Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
         public static float WidthScale = 1.0f;
         public static float HeightScale = 1.0f;
         public static bool PlaySound = true;

@@ -1,5 +1,5 @@
 using System;
-using Microsoft.WindowsMobile.DirectX;
+using TDMaths;
 
 namespace PrivoRio
 {

@@ -28,7 +28,7 @@ namespace TDGapiDraw
         /// Directory the executing assembly was loaded from; every texture and font file name is
         /// resolved against it.
         /// </summary>
-        public static string Path = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+        public static string Path = System.IO.Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
 
         /// <summary>
         /// Valid only while the display is open, because Dispose sets Display to null.

@@ -37,6 +37,7 @@ namespace TDGapiDraw
         }
         public void AddErrorScreen(string fileName)
         {
+            ErrorFileName = fileName;
         }
         GraphicsObject go_ = null;
         public override void Draw(TimeSpan timeElapsed)

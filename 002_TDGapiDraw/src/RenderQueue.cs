@@ -21,6 +21,19 @@ namespace TDGapiDraw
 			}
 		}
 
+		/// <summary>
+		/// Reorders the queue once by Position.Y, the order Draw uses when SortWhenRendering is set.
+		/// </summary>
+		public void Sort()
+		{
+			var sortedGraphics = (from go in graphicsObjects_ orderby go.Position.Y select go).ToList();
+			graphicsObjects_.Clear();
+			foreach (GraphicsObject go in sortedGraphics)
+			{
+				graphicsObjects_.AddLast(go.LinkedListNode);
+			}
+		}
+
 		public void Draw(GraphicsSystem graphics)
 		{
 			if (SortWhenRendering)

@@ -127,6 +127,7 @@ namespace TDGapiDraw
 
         public void SortRenderQueue(int renderQueueIndex)
         {
+            renderQueues_[renderQueueIndex].Sort();
         }
     }
 }
