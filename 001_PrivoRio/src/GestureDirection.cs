@@ -147,7 +147,7 @@ namespace PrivoRio
 
         public static float AnglePerSlice()
         {
-            return (float)Math.PI / 16f;
+            return (float)Math.PI / 4f;
         }
 
         /// <summary>
@@ -158,7 +158,7 @@ namespace PrivoRio
             float anglePerSlice = AnglePerSlice();
 
             // The vector runs from end back to start. Acos of its normalised Y gives its angle
-            // from the +Y axis, from 0 to PI. A leftward stroke replaces that angle with PI / 2
+            // from the +Y axis, from 0 to PI. A leftward stroke replaces that angle with 2 PI
             // minus it.
             Vector2 vector = start - end;
             vector.Normalize();
@@ -168,7 +168,7 @@ namespace PrivoRio
             float angle = (float)Math.Acos(vector.Y);
             if (leftSided)
             {
-                angle = (float)Math.PI / 2 - angle;
+                angle = 2 * (float)Math.PI - angle;
             }
 
             // Truncation picks the slice below, and the remainder decides whether to round up. An

@@ -53,6 +53,7 @@ namespace TDGapiDraw
             // Zero or negative opacity queues nothing.
             if (Opacity > 0)
             {
+                option_ = 0;
                 if (Texture.HasColorKey)
                     option_ = BltFastOptions.BlindLtOpKeySrc;
                 if (Opacity < 1)
