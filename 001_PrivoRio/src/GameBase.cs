@@ -205,7 +205,7 @@ namespace PrivoRio
 
 		public virtual void OnMouseMove(MouseEventArgs e)
 		{
-            for ( int i = screensToUpdate_.Count - 1; i >= 0; --i )
+            for ( int i = 0; i < screensToUpdate_.Count; ++i )
             {
                 ScreenBase screen = screensToUpdate_[i];
 				if (screen.IsEnable)
@@ -219,7 +219,7 @@ namespace PrivoRio
 
 		public virtual void OnMouseUp(MouseEventArgs e)
 		{
-            for (int i = screensToUpdate_.Count - 1; i >= 0; --i)
+            for (int i = 0; i < screensToUpdate_.Count; ++i)
             {
                 ScreenBase screen = screensToUpdate_[i];
                 if (screen.IsEnable)
@@ -233,7 +233,7 @@ namespace PrivoRio
 
 		public virtual void OnMouseDown(MouseEventArgs e)
 		{
-            for (int i = screensToUpdate_.Count - 1; i >= 0; --i)
+            for (int i = 0; i < screensToUpdate_.Count; ++i)
             {
                 ScreenBase screen = screensToUpdate_[i];
                 if (screen.IsEnable)
@@ -247,7 +247,7 @@ namespace PrivoRio
 
 		public virtual void OnMouseDoubleClick(MouseEventArgs e)
 		{
-            for (int i = screensToUpdate_.Count - 1; i >= 0; --i)
+            for (int i = 0; i < screensToUpdate_.Count; ++i)
             {
                 ScreenBase screen = screensToUpdate_[i];
 				if (screen.IsEnable)
@@ -261,7 +261,7 @@ namespace PrivoRio
 
 		public virtual void OnKeyDown(KeyEventArgs e)
 		{
-            for (int i = screensToUpdate_.Count - 1; i >= 0; --i)
+            for (int i = 0; i < screensToUpdate_.Count; ++i)
             {
                 ScreenBase screen = screensToUpdate_[i];
 				if (screen.IsEnable)
@@ -275,7 +275,7 @@ namespace PrivoRio
 
 		public virtual void OnKeyUp(KeyEventArgs e)
 		{
-            for (int i = screensToUpdate_.Count - 1; i >= 0; --i)
+            for (int i = 0; i < screensToUpdate_.Count; ++i)
             {
                 ScreenBase screen = screensToUpdate_[i];
                 if (screen.IsEnable)
@@ -293,7 +293,7 @@ namespace PrivoRio
 
 		public virtual void OnGSensorUpdate()
 		{
-            for (int i = screensToUpdate_.Count - 1; i >= 0; --i)
+            for (int i = 0; i < screensToUpdate_.Count; ++i)
             {
                 ScreenBase screen = screensToUpdate_[i];
                 if (screen.IsEnable)
