@@ -4,7 +4,7 @@
  */
 using System;
 using System.Drawing;
-using System.Drawing.Text;
+using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
 namespace GapiDrawNet
@@ -37,18 +37,16 @@ namespace GapiDrawNet
             font.Fill(Color.Magenta);
             using (Bitmap bitmap = font.CreateBitmap())
             using (Graphics graphics = Graphics.FromImage(bitmap))
-            using (Font systemFont = new Font(FontFamily.GenericMonospace, 8f, GraphicsUnit.Pixel))
+            using (GraphicsPath path = new GraphicsPath())
             {
-                graphics.TextRenderingHint = TextRenderingHint.SingleBitPerPixelGridFit;
+                // Outlines drawn without smoothing give pixels of exactly the glyph colours.
+                graphics.SmoothingMode = SmoothingMode.None;
                 for (int i = 0; i < 95; i++)
-                {
-                    string text = ((char)(32 + i)).ToString();
-                    if (bordered)
-                        for (int dx = -1; dx <= 1; dx++)
-                            for (int dy = -1; dy <= 1; dy++)
-                                graphics.DrawString(text, systemFont, Brushes.Black, i * cellWidth + dx, 1 + dy);
-                    graphics.DrawString(text, systemFont, Brushes.White, i * cellWidth, 1);
-                }
+                    path.AddString(((char)(32 + i)).ToString(), FontFamily.GenericMonospace, 0, 11f, new PointF(i * cellWidth, 0), StringFormat.GenericTypographic);
+                if (bordered)
+                    using (Pen pen = new Pen(Color.Black, 2))
+                        graphics.DrawPath(pen, path);
+                graphics.FillPath(Brushes.White, path);
             }
             FontFX fx = new FontFX();
             font.CreateFont(null, Color.Magenta, CreateFontOptions.CHROMAKEY, ref fx);

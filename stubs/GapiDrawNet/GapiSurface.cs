@@ -73,11 +73,12 @@ namespace GapiDrawNet
         }
 
         /// <summary>
-        /// A new Bitmap over the surface's memory; drawing on it draws on the surface.
+        /// A new Bitmap over the surface's memory; drawing on it draws on the surface. The format is
+        /// premultiplied, which libgdiplus draws on in place, and for opaque pixels the same.
         /// </summary>
         public Bitmap CreateBitmap()
         {
-            return new Bitmap(Width, Height, Width * 4, PixelFormat.Format32bppArgb, handle_.AddrOfPinnedObject());
+            return new Bitmap(Width, Height, Width * 4, PixelFormat.Format32bppPArgb, handle_.AddrOfPinnedObject());
         }
 
         public int GetPixel(int x, int y)
