@@ -54,7 +54,7 @@ namespace PrivoRio.Tests
             RecordingGame game = new RecordingGame();
             RecordingScreen screen = new RecordingScreen("s", game.Log);
             game.StartScreen = screen;
-            RecordingGame second = new RecordingGame();
+            RecordingGame second = new RecordingGame { Licensed = false };
             int optionsAtInit = 0, backlog = 0, step = 0, start = 0, mark = Environment.TickCount;
             ScreenOrientation duringGame = ScreenOrientation.Angle0, afterDeactivate = ScreenOrientation.Angle0;
 
@@ -169,7 +169,7 @@ namespace PrivoRio.Tests
                 }
             };
             closer.Start();
-            RecordingGame guarded = new RecordingGame();
+            RecordingGame guarded = new RecordingGame { Licensed = false };
             GameForm.StartGame("RefusedStartsRunNothing", guarded, false, false, "0000-guid");
             Assert.Equal("This version is not licensed.", message);
             Assert.Empty(guarded.Log);

@@ -118,7 +118,7 @@ namespace PrivoRio.Tests
             Texture sheet = GraphicsSystem.GetTexture("sheet");
             Texture mirror = GraphicsSystem.CreateMirrorLeftRightTexture("mirror", sheet, 1, 1, null, 7, 0);
             FastBitmapObject flipped = new FastBitmapObject(scene_.SceneManager, sheet, mirror) { Position = new Vector2(15, 25), Origin = OriginEnum.TopLeft, IsFlipped = true };
-            GraphicsObject faded = GraphicsSystem.CreateGraphicsObject("sheet", new Vector2(15, 35), OriginEnum.TopLeft, 1);
+            GraphicsObject faded = GraphicsSystem.CreateGraphicsObject(GraphicsSystem.LoadTexture("unkeyed", "sheet.png", null), new Vector2(15, 35), OriginEnum.TopLeft, 1);
             faded.Opacity = 0.5f;
             GraphicsObject half = GraphicsSystem.CreateGraphicsObject(sheet, new Vector2(45, 45), OriginEnum.BottomCenter, 1);
             half.Texcoord = new Vector4(0.5f, 0, 1, 1);
@@ -132,7 +132,7 @@ namespace PrivoRio.Tests
 
             DrawFrame();
             Assert.Equal(new[] { 0xFF, 0xFF, 0xFF0000, 0 }, new[] { 10, 13, 14, 17 }.Select(x => Pixel(x, 20)));
-            Assert.Equal(new[] { 0, 0x7F0000, 0x7F }, new[] { 10, 11, 17 }.Select(x => Pixel(x, 30)));
+            Assert.Equal(new[] { 0x7F007F, 0x7F0000, 0x7F }, new[] { 10, 11, 17 }.Select(x => Pixel(x, 30)));
             Assert.Equal(new[] { 0, 0xFF, 0xFF, 0 }, new[] { 37, 38, 41, 42 }.Select(x => Pixel(x, 39)));
             Assert.Equal(0, Pixel(40, 40));
             Assert.Equal(new[] { 0, 0xFF0000, 0xFF }, new[] { 55, 57, 63 }.Select(x => Pixel(x, 58)));
