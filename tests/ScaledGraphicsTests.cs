@@ -29,7 +29,8 @@ namespace PrivoRio.Tests
             GDGameBase.DisplayFPS = false;
             Assert.Contains(0xFFFFFF, Enumerable.Range(40, 60).SelectMany(x => Enumerable.Range(100, 13).Select(y => Pixel(x, y))));
 
-            GraphicsSystem.LoadTexture("kept", "block.png", null);
+            SavePng("kept.png", 2, 2, (x, y) => Color.Red);
+            GraphicsSystem.LoadTexture("kept", "kept.png", null);
             Game.Terminate();
             Assert.Null(GDGameBase.Graphics);
             Assert.Throws<KeyNotFoundException>(() => GraphicsSystem.GetTexture("kept"));
