@@ -236,7 +236,8 @@ namespace GapiDrawNet
 
         public void DrawLine(int x1, int y1, int x2, int y2, Color colour, int width, bool antiAlias, float opacity)
         {
-            Draw(antiAlias, graphics => graphics.DrawLine(CreatePen(colour, width, opacity), x1, y1, x2, y2));
+            using (Pen pen = CreatePen(colour, width, opacity))
+                Draw(antiAlias, graphics => graphics.DrawLine(pen, x1, y1, x2, y2));
         }
 
         /// <summary>
@@ -252,7 +253,8 @@ namespace GapiDrawNet
             if (points.Length < 2)
                 return;
             PointF[] transformed = Array.ConvertAll(points, point => Transform(point, offset, scale));
-            Draw(antiAlias, graphics => graphics.DrawLines(CreatePen(colour, width, opacity), transformed));
+            using (Pen pen = CreatePen(colour, width, opacity))
+                Draw(antiAlias, graphics => graphics.DrawLines(pen, transformed));
         }
 
         /// <summary>
@@ -270,12 +272,13 @@ namespace GapiDrawNet
                 band[i] = Transform(points[i] + offsets[i], offset, scale);
                 band[count * 2 - 1 - i] = Transform(points[i] - offsets[i], offset, scale);
             }
-            Draw(antiAlias, graphics =>
-            {
-                using (Brush brush = new SolidBrush(colour))
+            using (Brush brush = new SolidBrush(colour))
+            using (Pen pen = CreatePen(bordercolour, width, 1f))
+                Draw(antiAlias, graphics =>
+                {
                     graphics.FillPolygon(brush, band);
-                graphics.DrawPolygon(CreatePen(bordercolour, width, 1f), band);
-            });
+                    graphics.DrawPolygon(pen, band);
+                });
         }
 
         private static PointF Transform(Vector2 point, Vector2 offset, Vector2 scale)
