@@ -11,8 +11,8 @@ namespace GapiDrawNet
     {
         private string chars_;
 
-        public int Tracking;
-        public int CharWidth { get { return Width / chars_.Length; } }
+        internal int Tracking;
+        internal int CharWidth { get { return Width / chars_.Length; } }
 
         public void CreateFont(string chars, Color colorKey, CreateFontOptions options, ref FontFX fx)
         {
@@ -30,7 +30,7 @@ namespace GapiDrawNet
         /// <summary>
         /// The cell of a character; one outside the set gets the cell of the first character.
         /// </summary>
-        public GDRect GetCharRect(char c)
+        internal GDRect GetCharRect(char c)
         {
             int index = System.Math.Max(0, chars_.IndexOf(c));
             return new GDRect(index * CharWidth, 0, (index + 1) * CharWidth, Height);

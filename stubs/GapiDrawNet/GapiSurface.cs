@@ -76,7 +76,7 @@ namespace GapiDrawNet
         /// A new Bitmap over the surface's memory; drawing on it draws on the surface. The format is
         /// premultiplied, which libgdiplus draws on in place, and for opaque pixels the same.
         /// </summary>
-        public Bitmap CreateBitmap()
+        internal Bitmap CreateBitmap()
         {
             return new Bitmap(Width, Height, Width * 4, PixelFormat.Format32bppPArgb, handle_.AddrOfPinnedObject());
         }
