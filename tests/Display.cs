@@ -13,7 +13,7 @@ using Xunit;
 namespace PrivoRio.Tests
 {
     /// <summary>
-    /// A GDGameBase of the design size opened on a GameForm of the form size, as GameForm.OnLoad
+    /// A GDGameBase of the design size opened on a GameForm whose window is the form size, as GameForm.OnLoad
     /// does, and terminated at the end of each test.
     /// </summary>
     public class Display : IDisposable
@@ -32,7 +32,7 @@ namespace PrivoRio.Tests
             GraphicsSystem.CameraPosition = TDMaths.Vector3.Empty;
             Game = new GDGameBase(designWidth, designHeight);
             Form = new GameForm("test", Game, ScreenOrientation.Angle0, false);
-            Form.Size = new Size(formWidth, formHeight);
+            Form.ClientSize = new Size(formWidth, formHeight);
             Game.Init(Form);
         }
 

@@ -307,16 +307,16 @@ namespace PrivoRio.Tests
             SavePng("blue.png", 4, 4, (x, y) => Color.Blue);
             GraphicsSystem.LoadTexture("blue", "blue.png", null);
             scene_.UIManager = new UIManager();
-            UIPanel panel = new UIPanel(40, 20, 1) { Opacity = 1 };
+            UIPanel panel = new UIPanel(40, 20, 1) { BackgroundColor = Color.Red, Opacity = 0.5f };
             panel.Position = new Vector2(10, 10);
-            UIGraphicsElement picture = new UIGraphicsElement("sheet", 20, 20, 2) { IsBackgroundVisible = false };
+            UIGraphicsElement picture = new UIGraphicsElement("sheet", 20, 20, 2) { BackgroundColor = Color.Red, Opacity = 0.5f };
             picture.Position = new Vector2(100, 100);
             scene_.UIManager.AddElement(panel);
             scene_.UIManager.AddElement(picture);
 
             DrawFrame();
-            Assert.Equal(new[] { 0, 0xFFFFFF }, new[] { 49, 50 }.Select(x => Pixel(x, 29)));
-            Assert.Equal(new[] { 0xFFFFFF, 0xFF0000, 0xFF, 0xFFFFFF }, new[] { 106, 107, 113, 114 }.Select(x => Pixel(x, 110)));
+            Assert.Equal(new[] { 0xFF8080, 0xFFFFFF }, new[] { 49, 50 }.Select(x => Pixel(x, 29)));
+            Assert.Equal(new[] { 0xFF8080, 0xFF0000, 0xFF, 0xFF8080, 0xFFFFFF }, new[] { 106, 107, 113, 119, 120 }.Select(x => Pixel(x, 110)));
 
             panel.IsVisible = false;
             picture.VisualOffset = new Vector2(10, 0);
@@ -324,13 +324,13 @@ namespace PrivoRio.Tests
             DrawFrame();
             DrawFrame();
             Assert.Equal(0xFFFFFF, Pixel(20, 20));
-            Assert.Equal(new[] { 0xFFFFFF, 0xFF, 0xFF, 0xFFFFFF }, new[] { 117, 118, 121, 122 }.Select(x => Pixel(x, 110)));
+            Assert.Equal(new[] { 0xFF8080, 0xFF, 0xFF, 0xFFFFFF }, new[] { 117, 118, 121, 122 }.Select(x => Pixel(x, 110)));
 
             panel.IsVisible = true;
             scene_.UIManager.RemoveAllElements();
             DrawFrame();
             Assert.Equal(0xFFFFFF, Pixel(20, 20));
-            Assert.Equal(0xFFFFFF, Pixel(120, 110));
+            Assert.Equal(new[] { 0xFFFFFF, 0xFFFFFF }, new[] { 110, 120 }.Select(x => Pixel(x, 110)));
         }
     }
 }

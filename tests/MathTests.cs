@@ -80,8 +80,10 @@ namespace PrivoRio.Tests
         public void MathHelperAndExtensions()
         {
             Assert.Equal(11, MathHelper.Dot(new Vector2(1, 2), new Vector2(3, 4)));
-            Assert.Equal(new[] { 0, 2, 4, 6 }, new[] { new Vector2(0.1f, -1), new Vector2(1, 0.1f), new Vector2(-0.1f, 1), new Vector2(-1, -0.1f) }
-                .Select(dir => MathHelper.GetDirectionFrame(dir, 8)));
+            // The closest of 8 clockwise frames from up, and up again just counter-clockwise of up.
+            Assert.Equal(new[] { 0, 2, 4, 6, 1, 1, 0 }, new[] { new Vector2(0, -1), new Vector2(1, 0), new Vector2(0, 1), new Vector2(-1, 0),
+                new Vector2(1, -1), new Vector2(0.6428f, -0.766f), new Vector2(-0.1f, -1) }.Select(dir => MathHelper.GetDirectionFrame(dir, 8)));
+            Assert.Equal(2, MathHelper.GetDirectionFrame(new Vector2(0.5f, 1), 4));
             Assert.Equal(new Vector2(0.6f, 0.8f), MathHelper.Normalize(new Vector2(3, 4)));
             Assert.True(MathHelper.IsInRange(3, 1, 3));
             Assert.False(MathHelper.IsInRange(4, 1, 3));

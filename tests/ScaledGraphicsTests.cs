@@ -11,23 +11,26 @@ using Xunit;
 namespace PrivoRio.Tests
 {
     /// <summary>
-    /// A 240x320 game on a 480x640 form: every scale is 2.
+    /// An 80x160 game on the game form's own 240x320 window.
     /// </summary>
-    public class ScaledGraphicsTests : Display
+    public class DisplayTests : Display
     {
-        public ScaledGraphicsTests() : base(240, 320, 480, 640) { }
+        public DisplayTests() : base(80, 160, 240, 320) { }
 
         [Fact]
-        public void DisplayOpensAtTheFormSizeAndTerminates()
+        public void DisplayOpensAtTheWindowSizeAndTerminates()
         {
-            Assert.Equal(2, GraphicsSystem.WidthScale);
+            Assert.Equal(3, GraphicsSystem.WidthScale);
             Assert.Equal(2, PrivoRio.GameBase.HeightScale);
-            Assert.Equal(new[] { 480, 640 }, new[] { GraphicsSystem.BackBuffer.Width, GraphicsSystem.BackBuffer.Height });
+            Assert.Equal(new[] { Form.ClientSize.Width, Form.ClientSize.Height }, new[] { GraphicsSystem.BackBuffer.Width, GraphicsSystem.BackBuffer.Height });
             Game.AddScreen(new Scene());
             GDGameBase.DisplayFPS = true;
             DrawFrame();
             GDGameBase.DisplayFPS = false;
-            Assert.Contains(0xFFFFFF, Enumerable.Range(40, 60).SelectMany(x => Enumerable.Range(100, 13).Select(y => Pixel(x, y))));
+            Assert.Contains(0xFFFFFF, Enumerable.Range(60, 60).SelectMany(x => Enumerable.Range(100, 13).Select(y => Pixel(x, y))));
+            // The design's bottom-right pixel fills the window's bottom-right corner.
+            GraphicsSystem.FillRect(new GDRect(79, 159, 80, 160), Color.Red, 1);
+            Assert.Equal(new[] { 0, 0xFF0000, 0xFF0000 }, new[] { Pixel(236, 317), Pixel(237, 318), Pixel(239, 319) });
 
             SavePng("kept.png", 2, 2, (x, y) => Color.Red);
             GraphicsSystem.LoadTexture("kept", "kept.png", null);
@@ -35,6 +38,14 @@ namespace PrivoRio.Tests
             Assert.Null(GDGameBase.Graphics);
             Assert.Throws<KeyNotFoundException>(() => GraphicsSystem.GetTexture("kept"));
         }
+    }
+
+    /// <summary>
+    /// A 240x320 game on a 480x640 form: every scale is 2.
+    /// </summary>
+    public class ScaledGraphicsTests : Display
+    {
+        public ScaledGraphicsTests() : base(240, 320, 480, 640) { }
 
         [Fact]
         public void TexturesComeFromTheNearestResolutionSetAndAreResized()

@@ -575,6 +575,7 @@ namespace PrivoRio
       this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
       this.AutoScroll = true;
       this.ClientSize = new System.Drawing.Size(240, 320);
+      this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
       this.Location = new System.Drawing.Point(0, 0);
       this.Name = "GameForm";
       this.Text = "GameForm";

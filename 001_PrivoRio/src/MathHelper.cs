@@ -29,7 +29,7 @@ namespace PrivoRio
             if(angle < 0f)
                 angle += MathHelper.TWOPI;
 
-            return (int)(angle / MathHelper.TWOPI * frameCount);
+            return (int)Math.Round(angle / MathHelper.TWOPI * frameCount) % frameCount;
         }
 
         /// <summary>

@@ -6,7 +6,11 @@ namespace TDGapiDraw
 
 	public class UIPanel : UIElement
 	{
-		public Color BackgroundColor;
+		public Color BackgroundColor
+		{
+			get { return background_.BackgroundColor; }
+			set { background_.BackgroundColor = value; }
+		}
 
 		public float Opacity
 		{
