@@ -129,6 +129,7 @@ namespace PrivoRio.Tests
             Assert.IsType<FastBitmapObject>(faded);
             Assert.IsType<ExtendedBitmapObject>(stretched);
             Assert.IsType<FastAlphaImageObject>(glass);
+            Assert.IsType<FastAlphaImageObject>(GraphicsSystem.CreateGraphicsObject("glass", new Vector2(165, 165), OriginEnum.TopLeft, 1, new Vector2(2, 2)));
 
             DrawFrame();
             Assert.Equal(new[] { 0xFF, 0xFF, 0xFF0000, 0 }, new[] { 10, 13, 14, 17 }.Select(x => Pixel(x, 20)));
@@ -138,6 +139,7 @@ namespace PrivoRio.Tests
             Assert.Equal(new[] { 0, 0xFF0000, 0xFF }, new[] { 55, 57, 63 }.Select(x => Pixel(x, 58)));
             Assert.Equal(new[] { Rgb(Color.Magenta), 0xFF0000, 0xFF, 0xFF, 0 }, new[] { 100, 102, 108, 115, 116 }.Select(x => Pixel(x, 107)));
             Assert.Equal(0x008000, Pixel(151, 151) & 0x00FF00);
+            Assert.Equal(0x008000, Pixel(160, 160) & 0x00FF00);
 
             faded.Opacity = 1;
             DrawFrame();

@@ -90,8 +90,8 @@ namespace PrivoRio.Tests
             Assert.Equal(25, MathHelper.DistanceSq(new Vector2(1, 1), new Vector2(4, 5)));
             Assert.Equal(new[] { 0f, 0.5f, 1f }, new[] { -2f, 0.5f, 3f }.Select(value => MathHelper.Clamp(value, 0, 1)));
             RectangleF rect = new RectangleF(1, 2, 10, 20);
-            Assert.True(RectangleFExtensions.Contains(rect, 11f, 22f));
-            Assert.False(RectangleFExtensions.Contains(rect, 11.5f, 22f));
+            Assert.True(rect.ContainsInclusive(11f, 22f));
+            Assert.False(rect.ContainsInclusive(11.5f, 22f));
             Assert.Equal(new Vector2(6, 12), rect.GetCenter());
             Assert.Equal("x: 1 y: 2 z: 3", StringHelper.ToString(new Vector3(1, 2, 3)));
         }

@@ -121,8 +121,10 @@ namespace PrivoRio
     {
       preferredScreenOrientation_ = preferredOrientation;
       previousScreenOrientation_ = SystemSettings.ScreenOrientation;
-      // Setting the orientation can throw, so the loop retries every 10 ms and only ends once the
-      // system reports the preferred value.
+      // Setting the orientation can throw, so the loop retries every 10 ms until the system
+      // reports the preferred value, at most 100 times, so a device that keeps refusing it still
+      // gets its form.
+      int tries = 0;
       do
       {
         try
@@ -134,7 +136,7 @@ namespace PrivoRio
           Thread.Sleep(10);
         }
       }
-      while(SystemSettings.ScreenOrientation != preferredScreenOrientation_);
+      while(SystemSettings.ScreenOrientation != preferredScreenOrientation_ && ++tries < 100);
       InitializeComponent();
       Text = name;
       enableGSensor_ = enableGSensor;
@@ -163,7 +165,10 @@ namespace PrivoRio
       if (!hasTerminated_)
       {
         hasTerminated_ = true;
-        GameBase.Terminate();
+        if (GameBase != null)
+        {
+          GameBase.Terminate();
+        }
 
         // A failure to restore the orientation is swallowed so that the sensor is still disposed
         // and the application still exits.
@@ -262,6 +267,7 @@ namespace PrivoRio
 					{
 						Graphics graphics = CreateGraphics();
 						graphics.Clear(Color.Black);
+						graphics.Dispose();
 						ScreenOrientation previousValue = SystemSettings.ScreenOrientation;
 						SystemSettings.ScreenOrientation = preferredScreenOrientation_;
 						forceOrientation_ = false;

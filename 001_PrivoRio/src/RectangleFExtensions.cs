@@ -10,7 +10,7 @@ namespace PrivoRio
 {
     public static class RectangleFExtensions
     {
-        public static Boolean Contains(this RectangleF rect, float x, float y)
+        public static Boolean ContainsInclusive(this RectangleF rect, float x, float y)
         {
           return x >= rect.Left && x <= rect.Right && y >= rect.Top && y <= rect.Bottom;
         }

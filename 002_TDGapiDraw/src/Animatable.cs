@@ -25,7 +25,7 @@ namespace TDGapiDraw
         public virtual object Clone()
         {
             Animatable clone=(Animatable)this.MemberwiseClone();
-            clone.GraphicsObject = null;
+            clone.graphicsObject_ = null;
             clone.LinkedListNode = new System.Collections.Generic.LinkedListNode<Animatable>(clone);
             return clone;
         }

@@ -703,7 +703,7 @@ namespace TDGapiDraw
         }
         /// <summary>
         /// A texture with an ordinary surface becomes an ExtendedBitmapObject, which takes the
-        /// extra scale.
+        /// extra scale; an alpha texture becomes a FastAlphaImageObject, drawn without it.
         /// </summary>
         public static GraphicsObject CreateGraphicsObject(Texture texture, Vector2 position, OriginEnum origin, int renderqueue, Vector2 scale)
         {
@@ -713,7 +713,7 @@ namespace TDGapiDraw
                 go = new ExtendedBitmapObject(SceneManager, texture, scale);
             }
             else
-                go = null;
+                go = new FastAlphaImageObject(SceneManager, texture);
 
             go.Origin = origin;
             go.Position = position;
