@@ -13,8 +13,8 @@ using Xunit;
 namespace PrivoRio.Tests
 {
     /// <summary>
-    /// A GDGameBase of the design size opened on a GameForm whose window is the form size, as GameForm.OnLoad
-    /// does, and terminated at the end of each test.
+    /// A GDGameBase of the design size opened on a GameForm whose client area is the form size,
+    /// as GameForm.OnLoad does, and terminated at the end of each test.
     /// </summary>
     public class Display : IDisposable
     {

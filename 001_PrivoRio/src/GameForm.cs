@@ -122,7 +122,7 @@ namespace PrivoRio
       preferredScreenOrientation_ = preferredOrientation;
       previousScreenOrientation_ = SystemSettings.ScreenOrientation;
       // Setting the orientation can throw, so the loop retries every 10 ms until the system
-      // reports the preferred value, at most 100 times, so a device that keeps refusing it still
+      // reports the preferred value, at most 100 times: a device that keeps refusing it still
       // gets its form.
       int tries = 0;
       do
