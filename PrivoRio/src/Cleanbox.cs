@@ -237,9 +237,9 @@ namespace PrivoRio
     }
 
     /// <summary>
-    /// Tests segments AB and CD. num3 is the fraction along AB and num4 the fraction along CD, and
-    /// both must lie in [0, 1]. Example: A(0,0), B(2,0), C(1,-1), D(1,1) give num0 2, num1 4 and
-    /// num2 2, so 0.5 and 0.5, which intersect.
+    /// Tests segments AB and CD. alongAB is the fraction along AB and alongCD the fraction along
+    /// CD, and both must lie in [0, 1]. Example: A(0,0), B(2,0), C(1,-1), D(1,1) give numeratorAB
+    /// 2, denominator 4 and numeratorCD 2, so 0.5 and 0.5, which intersect.
     /// </summary>
     public static bool Intersect_2DLines(float ax, float ay, float bx, float by,
                          float cx, float cy, float dx, float dy)
@@ -248,16 +248,17 @@ namespace PrivoRio
       if ((ax == cx && ay == cy) || (ax == dx && ay == dy) || (bx == cx && by == cy) || (bx == dx && by == dy))
         return false;
 
-      float num0 = (ay - cy) * (dx - cx) - (ax - cx) * (dy - cy);
-      float num1 = (bx - ax) * (dy - cy) - (by - ay) * (dx - cx);
-      float num2 = (ay - cy) * (bx - ax) - (ax - cx) * (by - ay);
-      // num1 of zero means parallel or collinear segments. num0 of zero means A lies on line CD,
-      // so touching at A is rejected, while touching at B (num3 = 1) still counts.
-      if (num1 == 0 || num0 == 0)
+      float numeratorAB = (ay - cy) * (dx - cx) - (ax - cx) * (dy - cy);
+      float denominator = (bx - ax) * (dy - cy) - (by - ay) * (dx - cx);
+      float numeratorCD = (ay - cy) * (bx - ax) - (ax - cx) * (by - ay);
+      // A denominator of zero means parallel or collinear segments. A numeratorAB of zero means A
+      // lies on line CD, so touching at A is rejected, while touching at B (alongAB = 1) still
+      // counts.
+      if (denominator == 0 || numeratorAB == 0)
         return false;
-      float num3 = num0 / num1;
-      float num4 = num2 / num1;
-      return (num3 <= 1 && num3 >= 0) && (num4 <= 1 && num4 >= 0);
+      float alongAB = numeratorAB / denominator;
+      float alongCD = numeratorCD / denominator;
+      return (alongAB <= 1 && alongAB >= 0) && (alongCD <= 1 && alongCD >= 0);
     }
 
       public static Vector2 Intersect_2DLinesPoint(float ax, float ay, float bx, float by,
@@ -267,20 +268,20 @@ namespace PrivoRio
           if ((ax == cx && ay == cy) || (ax == dx && ay == dy) || (bx == cx && by == cy) || (bx == dx && by == dy))
               return Vector2.Empty;
 
-          float num0 = (ay - cy) * (dx - cx) - (ax - cx) * (dy - cy);
-          float num1 = (bx - ax) * (dy - cy) - (by - ay) * (dx - cx);
-          float num2 = (ay - cy) * (bx - ax) - (ax - cx) * (by - ay);
-          if (num1 == 0 || num0 == 0)
+          float numeratorAB = (ay - cy) * (dx - cx) - (ax - cx) * (dy - cy);
+          float denominator = (bx - ax) * (dy - cy) - (by - ay) * (dx - cx);
+          float numeratorCD = (ay - cy) * (bx - ax) - (ax - cx) * (by - ay);
+          if (denominator == 0 || numeratorAB == 0)
               return Vector2.Empty;
 
-          float num3 = num0 / num1;
-          float num4 = num2 / num1;
+          float alongAB = numeratorAB / denominator;
+          float alongCD = numeratorCD / denominator;
           Vector2 line1 = new Vector2(ax - bx, ay - by);
 
-          if ((num3 <= 1 && num3 >= 0) && (num4 <= 1 && num4 >= 0))
+          if ((alongAB <= 1 && alongAB >= 0) && (alongCD <= 1 && alongCD >= 0))
           {
-              // Equals A + (B - A) * num3; the example above gives (1, 0).
-              return new Vector2(ax, ay) - line1 * num3;
+              // Equals A + (B - A) * alongAB; the example above gives (1, 0).
+              return new Vector2(ax, ay) - line1 * alongAB;
           }
           else
           {

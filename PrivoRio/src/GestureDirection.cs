@@ -220,7 +220,7 @@ namespace PrivoRio
             }
             GestureDirection lastDir = dirs[0];
 
-            bool flag = true;
+            bool isClockwise = true;
 
             for (int index = 1; index < dirs.Count; ++index)
             {
@@ -229,14 +229,14 @@ namespace PrivoRio
                 // false.
                 if (!dirs[index].GreaterThanOrEquals(lastDir, tolerance))      // d[1] > d[0]
                 {
-                    flag = false;
+                    isClockwise = false;
                     break;
                 }
 
                 lastDir = dirs[index];
             }
 
-            return flag;
+            return isClockwise;
         }
     }
 }

@@ -24,13 +24,13 @@ namespace PrivoRio
             }
         }
 
-        public static string GetFileNameWithPrefix(string path, string fileName, string sufix)
+        public static string GetFileNameWithPrefix(string path, string fileName, string prefix)
         {
             //src folder name
             string fullFileName = Path.Combine(path, fileName);
             string srcFolderName = Path.GetDirectoryName(fullFileName);
             //file name to be added
-            string newFileName = sufix + Path.GetFileNameWithoutExtension(fullFileName) +
+            string newFileName = prefix + Path.GetFileNameWithoutExtension(fullFileName) +
                 Path.GetExtension(fullFileName);
             //combine and return
             return (Path.Combine(srcFolderName, newFileName));

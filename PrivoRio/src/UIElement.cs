@@ -48,7 +48,7 @@ namespace PrivoRio
         /// <summary>
         /// Ordered by insertion; the last-added child is hit-tested first and drawn last.
         /// </summary>
-        private List<UIElement> childrens_ = new List<UIElement>();
+        private List<UIElement> children_ = new List<UIElement>();
         public UIElement Parent;
 
         public UIElement(float width, float height)
@@ -197,7 +197,7 @@ namespace PrivoRio
         /// </summary>
         public void AddChild(UIElement element)
         {
-            childrens_.Add(element);
+            children_.Add(element);
             element.Parent = this;
             element.Init();
         }
@@ -207,13 +207,13 @@ namespace PrivoRio
         /// </summary>
         public void RemoveAllChildren()
         {
-            foreach (UIElement element in childrens_)
+            foreach (UIElement element in children_)
             {
                 element.Parent = null;
                 element.Terminate();
             }
 
-            childrens_.Clear();
+            children_.Clear();
         }
 
         /// <summary>
@@ -232,7 +232,7 @@ namespace PrivoRio
 
         public virtual void Draw()
         {
-            foreach (UIElement child in childrens_)
+            foreach (UIElement child in children_)
             {
                 child.Draw();
             }
@@ -245,13 +245,13 @@ namespace PrivoRio
             // Searches from the last child back and stops at the first match, so at most one child
             // per level receives the event; coordinates are passed on unchanged because every
             // level tests in absolute terms.
-            for (int i = childrens_.Count - 1; i >= 0; --i)
+            for (int i = children_.Count - 1; i >= 0; --i)
             {
-                if (childrens_[i].IsEnable)
+                if (children_[i].IsEnable)
                 {
-                    if (childrens_[i].Contains(e.X, e.Y))
+                    if (children_[i].Contains(e.X, e.Y))
                     {
-                        childrens_[i].OnMouseMove(e);
+                        children_[i].OnMouseMove(e);
                         handled = true;
                         break;
                     }
@@ -271,13 +271,13 @@ namespace PrivoRio
         {
             bool handled = false;
 
-            for (int i = childrens_.Count - 1; i >= 0; --i)
+            for (int i = children_.Count - 1; i >= 0; --i)
             {
-                if (childrens_[i].IsEnable)
+                if (children_[i].IsEnable)
                 {
-                    if (childrens_[i].Contains(e.X, e.Y))
+                    if (children_[i].Contains(e.X, e.Y))
                     {
-                        childrens_[i].OnMouseUp(e);
+                        children_[i].OnMouseUp(e);
                         handled = true;
                         break;
                     }
@@ -297,13 +297,13 @@ namespace PrivoRio
         {
             bool handled = false;
 
-            for (int i = childrens_.Count - 1; i >= 0; --i)
+            for (int i = children_.Count - 1; i >= 0; --i)
             {
-                if (childrens_[i].IsEnable)
+                if (children_[i].IsEnable)
                 {
-                    if (childrens_[i].Contains(e.X, e.Y))
+                    if (children_[i].Contains(e.X, e.Y))
                     {
-                        childrens_[i].OnMouseDown(e);
+                        children_[i].OnMouseDown(e);
                         handled = true;
                         break;
                     }
@@ -323,13 +323,13 @@ namespace PrivoRio
         {
             bool handled = false;
 
-            for (int i = childrens_.Count - 1; i >= 0; --i)
+            for (int i = children_.Count - 1; i >= 0; --i)
             {
-                if (childrens_[i].IsEnable)
+                if (children_[i].IsEnable)
                 {
-                    if (childrens_[i].Contains(e.X, e.Y))
+                    if (children_[i].Contains(e.X, e.Y))
                     {
-                        childrens_[i].OnDoubleClick(e);
+                        children_[i].OnDoubleClick(e);
                         handled = true;
                         break;
                     }

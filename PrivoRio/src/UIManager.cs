@@ -130,9 +130,9 @@ namespace PrivoRio
 
 						if (lastClickElement_ == newFocusedElement)
 						{
-							int deel = clickTime - lastClickTime_;
+							int timeDiff = clickTime - lastClickTime_;
 
-							if (deel < 500)
+							if (timeDiff < 500)
 							{
                                     newFocusedElement.OnDoubleClick(e);
 							}

@@ -62,17 +62,17 @@ namespace TDGapiDraw
         }
         public void Update()
         {
-            System.Collections.Generic.LinkedListNode<AnimatedEffect> pn = playingEffects_.First;
-            while (pn!=null)
+            System.Collections.Generic.LinkedListNode<AnimatedEffect> node = playingEffects_.First;
+            while (node!=null)
             {
-                System.Collections.Generic.LinkedListNode<AnimatedEffect> prev = pn;
-                pn = pn.Next;
-                if (prev.Value.IsCompleted)
+                System.Collections.Generic.LinkedListNode<AnimatedEffect> current = node;
+                node = node.Next;
+                if (current.Value.IsCompleted)
                 {
-                    GraphicsObject go = prev.Value.GraphicsObject;
+                    GraphicsObject go = current.Value.GraphicsObject;
                     go.RemoveFromScene();
-                    prev.Value.GraphicsObject = null;
-                    playingEffects_.Remove(prev);
+                    current.Value.GraphicsObject = null;
+                    playingEffects_.Remove(current);
                 }
             }
         }

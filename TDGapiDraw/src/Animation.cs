@@ -62,9 +62,9 @@ namespace TDGapiDraw
         }
         public Animation CreateAnimation(string id,int start,int numOfFrame,float duration)
         {
-            Animation Animation = new Animation(this,start, numOfFrame,duration);
-            animations_.Add(id, Animation);
-            return Animation;
+            Animation animation = new Animation(this,start, numOfFrame,duration);
+            animations_.Add(id, animation);
+            return animation;
         }
     }
 }

@@ -8,7 +8,7 @@ namespace TDGapiDraw
 		Vector2 invScale_=new Vector2(1,1);
 		public override int Width{get {return (int)(Scale.X*base.Width);}}
 		public override int Height{get {return (int)(Scale.Y*base.Height);}}
-		public ExtendedBitmapObject(SceneManager sceneManager,Texture surface,Vector2 scale):base(sceneManager,surface){Scale=scale;}
+		public ExtendedBitmapObject(SceneManager sceneManager,Texture texture,Vector2 scale):base(sceneManager,texture){Scale=scale;}
 		public override void Draw(GraphicsSystem graphics,ref GDRect destRect,ref GDRect srcRect)
 		{
 			srcRect.Left=(int)(srcRect.Left*invScale_.X);

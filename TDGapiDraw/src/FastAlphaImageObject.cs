@@ -27,8 +27,8 @@ namespace TDGapiDraw
             }
         }
         AlphaBltFX fx_ = new AlphaBltFX();
-        public FastAlphaImageObject(SceneManager sceneManager, Texture surface)
-            : base(sceneManager, surface)
+        public FastAlphaImageObject(SceneManager sceneManager, Texture texture)
+            : base(sceneManager, texture)
         {
             scaleSize_ = true;
         }

@@ -25,13 +25,13 @@ namespace TDGapiDraw
 
         #region Constructors (2) 
 
-        public FastBitmapObject(SceneManager sceneManager, Texture surface)
-            : this(sceneManager,surface, null) { }
+        public FastBitmapObject(SceneManager sceneManager, Texture texture)
+            : this(sceneManager,texture, null) { }
 
-        public FastBitmapObject(SceneManager sceneManager, Texture surface, Texture flipedSurface)
-            : base(sceneManager, surface) 
+        public FastBitmapObject(SceneManager sceneManager, Texture texture, Texture flippedTexture)
+            : base(sceneManager, texture) 
         {
-            flipedSurface_ = flipedSurface;
+            flippedTexture_ = flippedTexture;
         }
 
         #endregion Constructors 
@@ -65,11 +65,11 @@ namespace TDGapiDraw
                     int opacity = (int)(Opacity * 255);
                     bltFastEffect_.Opacity = (uint)opacity;
                 }
-                // When IsFlipped is set, the blit reads flipedSurface_, which the two-argument
+                // When IsFlipped is set, the blit reads flippedTexture_, which the two-argument
                 // constructor sets to null.
                 batch_.Add(graphics,
                     destRect.Left, destRect.Top,
-                    (IsFlipped) ? flipedSurface_.Surface : Texture.Surface,
+                    (IsFlipped) ? flippedTexture_.Surface : Texture.Surface,
                     srcRect, option_, ref bltFastEffect_);
             }
         }
@@ -77,7 +77,7 @@ namespace TDGapiDraw
         #endregion Methods 
         #region Fields  
         GapiDrawNet.BltFastFX bltFastEffect_ = new BltFastFX();
-        private Texture flipedSurface_;
+        private Texture flippedTexture_;
 
         #endregion  
         #region Nested Classes (1) 

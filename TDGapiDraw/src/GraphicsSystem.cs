@@ -186,12 +186,12 @@ namespace TDGapiDraw
                 font.Dispose();
             fonts_.Clear();
 
-            foreach (var surface in sharedSurfaces_.Values)
+            foreach (var texture in sharedSurfaces_.Values)
             {
-                if (surface.Surface != null)
-                    surface.Surface.Dispose();
-                if (surface.AlphaSurface != null)
-                    surface.AlphaSurface.Dispose();
+                if (texture.Surface != null)
+                    texture.Surface.Dispose();
+                if (texture.AlphaSurface != null)
+                    texture.AlphaSurface.Dispose();
             }
             sharedSurfaces_.Clear();
 
@@ -266,9 +266,9 @@ namespace TDGapiDraw
                 path = System.IO.Path.Combine(Path, fileName);
             }
             GapiRgbaSurface surface = new GapiRgbaSurface(path);
-            Texture ta = new Texture(surface, group);
-            ta.TextureScale = scale;
-            return ta;
+            Texture texture = new Texture(surface, group);
+            texture.TextureScale = scale;
+            return texture;
         }
         /// <summary>
         /// Caches the texture under id; a duplicate id throws.
@@ -419,17 +419,17 @@ namespace TDGapiDraw
         /// </summary>
         public static Texture LoadTextureColorKey(string id, string fileName, int colorKeyX, int colorKeyY, string group)
         {
-            Texture surface = LoadTexture(id, fileName, group);
-            surface.SetColorKey(colorKeyX, colorKeyY);
-            return surface;
+            Texture texture = LoadTexture(id, fileName, group);
+            texture.SetColorKey(colorKeyX, colorKeyY);
+            return texture;
         }
 
 
         public static Texture LoadTexture(string id, string fileName, string group)
         {
-            Texture surface = LoadTexture(fileName, group);
+            Texture texture = LoadTexture(fileName, group);
 
-            return AddTexture(id, surface);
+            return AddTexture(id, texture);
         }
 
         /// <summary>
@@ -439,16 +439,16 @@ namespace TDGapiDraw
         /// </summary>
         public static void UnloadTexture(string id)
         {
-            Texture surface = sharedSurfaces_[id];
-            if (surface.Surface != null)
+            Texture texture = sharedSurfaces_[id];
+            if (texture.Surface != null)
             {
-                surface.Surface.Dispose();
-                surface.Surface = null;
+                texture.Surface.Dispose();
+                texture.Surface = null;
             }
-            if (surface.AlphaSurface != null)
+            if (texture.AlphaSurface != null)
             {
-                surface.AlphaSurface.Dispose();
-                surface.AlphaSurface = null;
+                texture.AlphaSurface.Dispose();
+                texture.AlphaSurface = null;
             }
             sharedSurfaces_.Remove(id);
         }
@@ -464,16 +464,16 @@ namespace TDGapiDraw
             {
                 if (sharedSurfaces_.Values[i].Group == groupName)
                 {
-                    Texture surface = sharedSurfaces_.Values[i];
-                    if (surface.Surface != null)
+                    Texture texture = sharedSurfaces_.Values[i];
+                    if (texture.Surface != null)
                     {
-                        surface.Surface.Dispose();
-                        surface.Surface = null;
+                        texture.Surface.Dispose();
+                        texture.Surface = null;
                     }
-                    if (surface.AlphaSurface != null)
+                    if (texture.AlphaSurface != null)
                     {
-                        surface.AlphaSurface.Dispose();
-                        surface.AlphaSurface = null;
+                        texture.AlphaSurface.Dispose();
+                        texture.AlphaSurface = null;
                     }
 
                     sharedSurfaces_.RemoveAt(i);
@@ -500,17 +500,17 @@ namespace TDGapiDraw
         /// </summary>
         public static Texture LoadTexture(string id, string fileName, Color blendColor, string group)
         {
-            Texture surface = LoadTexture(fileName, group);
+            Texture texture = LoadTexture(fileName, group);
 
-            GapiSurface newSurface = new GapiSurface(surface.Surface.Width, surface.Surface.Height);
+            GapiSurface newSurface = new GapiSurface(texture.Surface.Width, texture.Surface.Height);
             BltFastFX fx = new BltFastFX();
 
             fx.FXColor1Ref = blendColor.ToColorRef();
-            newSurface.BltFast(0, 0, surface.Surface, newSurface.Bounds, (BltFastOptions)16,
+            newSurface.BltFast(0, 0, texture.Surface, newSurface.Bounds, (BltFastOptions)16,
                 ref fx);
-            surface.Surface.Dispose();
-            surface.Surface = newSurface;
-            return AddTexture(id, surface);
+            texture.Surface.Dispose();
+            texture.Surface = newSurface;
+            return AddTexture(id, texture);
         }
 
         public static Texture GetTexture(string id)

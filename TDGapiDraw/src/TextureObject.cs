@@ -19,10 +19,10 @@ namespace TDGapiDraw
             get { return Texture.TextureScale; }
         }
 
-        public TextureObject(SceneManager sceneManager, Texture surface)
+        public TextureObject(SceneManager sceneManager, Texture texture)
             : base(sceneManager)
         {
-            Texture = surface;
+            Texture = texture;
         }
     }
 }
