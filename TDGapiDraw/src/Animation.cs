@@ -15,7 +15,7 @@ namespace TDGapiDraw
             AnimationSet = animationSet;
             StartFrame = startFrame;
             NumOfFrame = numOfFrame;
-            TimePerFrameMS = (duration / (float)numOfFrame) * 1000;
+            TimePerFrameMS = (duration / numOfFrame) * 1000;
         }
     }
 
@@ -26,9 +26,9 @@ namespace TDGapiDraw
     {
         List<Vector4> frames_;
         public int FrameCount;
-        public Vector4 this[int index] { get { return frames_[index]; ; } }
+        public Vector4 this[int index] { get { return frames_[index]; } }
         System.Collections.Generic.SortedList<string,Animation> animations_=new System.Collections.Generic.SortedList<string,Animation>();
-        public Animation this[string index] { get { return animations_[index]; ; } }
+        public Animation this[string index] { get { return animations_[index]; } }
         public AnimationSet(int numOfCol,int numOfRow):this(numOfCol,numOfRow,numOfCol*numOfRow)
         {
         }
@@ -36,8 +36,8 @@ namespace TDGapiDraw
         {
             FrameCount = frameCount;
             frames_ = new List<Vector4>(frameCount);
-            float width=1.0f/(float)numOfCol;
-            float height = 1.0f / (float)numOfRow;
+            float width=1.0f/numOfCol;
+            float height = 1.0f / numOfRow;
             int countFrame = 0;
             for (int row = 0; row < numOfRow; row++)
             {

@@ -122,10 +122,10 @@ namespace TDGapiDraw
             // The source rectangle is in the texture's own pixels. If it rounds to zero or
             // negative size, for example when Z is not greater than X, nothing is drawn.
             GDRect srcRect = new GDRect();
-            srcRect.Left = (int)Math.Round(this.Texcoord.X * (float)this.Width);
-            srcRect.Top = (int)Math.Round(this.Texcoord.Y * (float)this.Height);
-            srcRect.Width = (int)Math.Round((double)((this.Texcoord.Z - this.Texcoord.X) * (float)this.Width));
-            srcRect.Height = (int)Math.Round((double)((this.Texcoord.W - this.Texcoord.Y) * (float)this.Height));
+            srcRect.Left = (int)Math.Round(this.Texcoord.X * this.Width);
+            srcRect.Top = (int)Math.Round(this.Texcoord.Y * this.Height);
+            srcRect.Width = (int)Math.Round((this.Texcoord.Z - this.Texcoord.X) * this.Width);
+            srcRect.Height = (int)Math.Round((this.Texcoord.W - this.Texcoord.Y) * this.Height);
             if (srcRect.Height <= 0 || srcRect.Width <= 0)
                 return;
             destRect.Left = (int)Math.Round(relPos.X);

@@ -322,10 +322,9 @@ namespace TDGapiDraw
         public static Texture CreateMirrorLeftRightTexture(string id, Texture textureToFlip, int numOfCol, int numOfRow, string group, int colorKeyX, int colorKeyY)
         {
             GapiSurface newSurface = CreateMirrorLeftRightTexture(textureToFlip.Surface, numOfCol, numOfRow);
-            Texture newTexture = new Texture(newSurface, group);
-            Texture newTexture2 = AddTexture(id, newTexture);
-            newTexture2.SetColorKey(colorKeyX, colorKeyY);
-            return newTexture2;
+            Texture newTexture = AddTexture(id, new Texture(newSurface, group));
+            newTexture.SetColorKey(colorKeyX, colorKeyY);
+            return newTexture;
         }
 
         /// <summary>
@@ -352,8 +351,7 @@ namespace TDGapiDraw
         /// </summary>
         private static GapiSurface LoadAbsSizeTexture(string fileName)
         {
-            var surface = new GapiSurface(System.IO.Path.Combine(Path, fileName));
-            return surface;
+            return new GapiSurface(System.IO.Path.Combine(Path, fileName));
         }
 
         /// <summary>
@@ -576,7 +574,7 @@ namespace TDGapiDraw
                 bltFX.Opacity = (uint)(opacity * 255f);
 
                 Display.BackBuffer.DrawText((int)(x * WidthScale), (int)(y * HeightScale),
-                    text, font, option, (BltFastOptions)4, ref bltFX);
+                    text, font, option, BltFastOptions.BlindOpOpacity, ref bltFX);
             }
             else
             {
@@ -597,7 +595,7 @@ namespace TDGapiDraw
                 bltFX.Opacity = (uint)(opacity * 255f);
 
                 Display.BackBuffer.DrawText((int)(x * WidthScale), (int)(y * HeightScale),
-                    text, font, option, (BltFastOptions)4, ref bltFX);
+                    text, font, option, BltFastOptions.BlindOpOpacity, ref bltFX);
             }
             else
             {
